@@ -1,0 +1,8 @@
+/// <summary>
+/// Deployment is zero, so an unset value of this type means Deployment.
+/// </summary>
+public enum GameStateEnum
+{
+    Deployment,
+    Battle
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Ordered by severity, from notification through warning to error.
+/// </summary>
+public enum MessageTypeEnum
+{
+    Nofication,
+    Warning,
+    Error
+}

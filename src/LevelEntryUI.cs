@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts.MyScripts;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -121,7 +121,7 @@ public class UnitDeploymentManager:
     public void TryExecuteCommand(Vector3 position, Transform hitObj)
     {
         // Commands are ignored outside the deployment state.
-        if (GameManager.GameState != GameState.Deployment)
+        if (GameManager.GameState != GameStateEnum.Deployment)
         {
             return;
         }

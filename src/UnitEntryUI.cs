@@ -66,7 +66,7 @@ public class UnitEntryUI : MonoBehaviour, IPointerClickHandler {
   private void Start()
   {
     Text.text = Price.ToString();
-    if ( UnitType == UnitTypeEnum.None )
+    if ( UnitType == UnitTypeEnum.Undefined )
       Debug.LogWarningFormat( "UnitType not defined for {0}", transform.name );
   }
 

@@ -26,6 +26,9 @@ public class Exploder : MonoBehaviour {
 
         if (applyExplosionForce)
         {
+            // Each body is pushed once, however many of its colliders are in range.
+            Physics.OverlapSphere(transform.position, range).Select(x => x.GetComponent<Rigidbody>()).Where(x => x).Distinct().ToList()
+                .ForEach(x => x.AddExplosionForce(explosionForce, transform.position, range));
         }
 
         if (ExplosionPrefab)

@@ -69,11 +69,27 @@ public class RagdollManager : MonoBehaviour
 
 		arms.ForEach(x =>
 		{
+			ConnectElementHealths(x, muscles);
 		});
 
 		legs.ForEach(x =>
 		{
+			ConnectElementHealths(x, muscles);
 		});
+	}
+
+	/// <summary>
+	/// Links each part of the chain that starts at this muscle to the next part down, so a destroyed
+	/// part disconnects the ones below it.
+	/// </summary>
+	private void ConnectElementHealths(Muscle muscle, List<Muscle> muscles)
+	{
+		var chain = new List<Muscle> { muscle };
+		chain.AddRange(GetMusclesRecursive(muscle, muscles));
+		for (var i = 0; i < chain.Count - 1; i++)
+		{
+			chain[i].transform.GetComponent<ElementHealth>().ConnectedElementHealth = chain[i + 1].transform.GetComponent<ElementHealth>();
+		}
 	}
 
 	/// <summary>

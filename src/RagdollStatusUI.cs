@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -217,8 +218,21 @@ public class RagdollStatusUI : MonoBehaviour {
     }
   }
 
+  /// <summary>
+  /// Shows the selected part's name and health in the selected unit; empty while no part is selected.
+  /// </summary>
   private void RefreshHealtElement( )
   {
+    if ( SelectedRagdollStatElementUI == null )
+    {
+      HealthPerPartText.text = string.Empty;
+      return;
+    }
+    var partType = SelectedRagdollStatElementUI.BodyPartType;
+    var elementHealth = _selectedUnitMark.UnitBase.RagdollManager.ElementHealths.FirstOrDefault( x => x.BodyPartTypeType == partType );
+    HealthPerPartText.text = elementHealth
+      ? string.Format( "{0} : {1} / {2}", EnumHelper.RagdollPartEnumToStrName( partType ), elementHealth.Health, elementHealth.MaxHealth )
+      : string.Empty;
   }
 
   private void DisplayHealth( ElementHealth elementHealth, Image imageToDisplay )

@@ -49,7 +49,7 @@ public class UIMasterControl : MonoBehaviour{
   public void ShowBattleUI()
   {
     DeploymentGuiTransforms.ForEach( x => x.gameObject.SetActive( false ) );
-    BattleGuiTransforms.ForEach( x => x.gameObject.SetActive( false ) );
+    BattleGuiTransforms.ForEach( x => x.gameObject.SetActive( true ) );
   }
 
   public void StartBattle( )

@@ -1,0 +1,173 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The engine player's part: builds the scenes, runs the frames and is the device, taking the player's
+/// input as typed commands and printing the screen.
+/// </summary>
+public class Host
+{
+    /// <summary>The least time between two taps, as a person taps; InputManager ignores faster ones.</summary>
+    static readonly TimeSpan TapInterval = TimeSpan.FromMilliseconds(310);
+
+    readonly TextWriter _output;
+    DateTime _lastTap = DateTime.MinValue;
+
+    public Host(string playerPrefsPath, TextWriter output)
+    {
+        _output = output;
+        PlayerPrefs.FilePath = playerPrefsPath;
+        Time.timeScale = 1;
+        Time.fixedDeltaTime = 0.02f;
+        Application.QuitRequested = false;
+        Input.HeldButtons.Clear();
+        Prefabs.Build();
+        EnginePlayer.SceneBuilder = Scenes.Build;
+        Load(Consts.Scenes.MainScene);
+    }
+
+    public bool HasQuit
+    {
+        get { return Application.QuitRequested; }
+    }
+
+    static void Load(string sceneName)
+    {
+        SceneManager.LoadScene(sceneName);
+        EnginePlayer.RunFrame();
+    }
+
+    static GameObject Find(string name)
+    {
+        return EnginePlayer.SceneObjects.FirstOrDefault(x => x.name == name && x.activeInHierarchy);
+    }
+
+    public void Execute(string line)
+    {
+        var words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return;
+        var argument = words.Length > 1 ? words[1] : string.Empty;
+        float x, z, seconds;
+        switch (words[0])
+        {
+            case "load":
+                if (Scenes.Exists(argument))
+                    Load(argument);
+                else
+                    _output.WriteLine("unknown scene: " + argument);
+                break;
+            case "click":
+                Pointer<IPointerClickHandler>(argument, x1 => x1.OnPointerClick(new PointerEventData(EventSystem.current)));
+                break;
+            case "hold":
+                Pointer<IPointerDownHandler>(argument, x1 => x1.OnPointerDown(new PointerEventData(EventSystem.current)));
+                break;
+            case "release":
+                Pointer<IPointerUpHandler>(argument, x1 => x1.OnPointerUp(new PointerEventData(EventSystem.current)));
+                break;
+            case "type":
+                var field = Find(argument) == null ? null : Find(argument).GetComponent<InputField>();
+                if (field == null)
+                {
+                    _output.WriteLine("no active input field named " + argument);
+                    break;
+                }
+                field.text = words.Length > 2 ? words[2] : string.Empty;
+                EnginePlayer.RunFrame();
+                break;
+            case "tap":
+                if (words.Length < 3 || !TryNumber(words[1], out x) || !TryNumber(words[2], out z))
+                    _output.WriteLine("usage: tap X Z");
+                else
+                    Tap(x, z);
+                break;
+            case "wait":
+                if (!TryNumber(argument, out seconds))
+                    _output.WriteLine("usage: wait SECONDS");
+                for (var i = 0; i < Math.Round(seconds / EnginePlayer.FrameLength) && !HasQuit; i++)
+                    EnginePlayer.RunFrame();
+                break;
+            case "show":
+                Show();
+                break;
+            default:
+                _output.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        if (HasQuit)
+            _output.WriteLine("the game quit");
+    }
+
+    static bool TryNumber(string text, out float value)
+    {
+        return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+    }
+
+    void Pointer<T>(string name, Action<T> send)
+    {
+        var target = Find(name);
+        var handlers = target == null ? new T[0] : target.GetComponents<T>().Where(x => !(x is Behaviour) || ((Behaviour)(object)x).enabled).ToArray();
+        if (handlers.Length == 0)
+        {
+            _output.WriteLine("no active object named " + name + " takes that");
+            return;
+        }
+        EventSystem.PointerOverUI = true;
+        foreach (var handler in handlers)
+        {
+            try
+            {
+                send(handler);
+            }
+            catch (Exception ex)
+            {
+                // As the engine's event system does, an exception in a handler is logged and play goes on.
+                Debug.LogError(ex);
+            }
+        }
+        EnginePlayer.RunFrame();
+        EventSystem.PointerOverUI = false;
+    }
+
+    /// <summary>Fire1 down for one frame with the mouse where the world point (x, 0, z) is on the screen.</summary>
+    void Tap(float x, float z)
+    {
+        var sinceLastTap = DateTime.Now - _lastTap;
+        if (sinceLastTap < TapInterval)
+            Thread.Sleep(TapInterval - sinceLastTap);
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, 0, z));
+        Input.HeldButtons.Add("Fire1");
+        EnginePlayer.RunFrame();
+        Input.HeldButtons.Remove("Fire1");
+        _lastTap = DateTime.Now;
+    }
+
+    static string Number(float value)
+    {
+        return value == Math.Floor(value) ? ((long)value).ToString(CultureInfo.InvariantCulture) : value.ToString("0.00", CultureInfo.InvariantCulture);
+    }
+
+    public void Show()
+    {
+        var objects = EnginePlayer.SceneObjects.Where(x => x.activeInHierarchy).ToList();
+        _output.WriteLine("scene " + SceneManager.GetActiveScene().name);
+        foreach (var text in objects.SelectMany(x => x.GetComponents<Text>()).Where(x => x.enabled))
+            _output.WriteLine("text {0}: {1}", text.name, text.text);
+        foreach (var image in objects.SelectMany(x => x.GetComponents<Image>()).Where(x => x.enabled))
+            _output.WriteLine("image {0}: {1} {2} {3} {4}", image.name, Number(image.color.r), Number(image.color.g), Number(image.color.b), Number(image.color.a));
+        foreach (var unit in objects.SelectMany(x => x.GetComponents<UnitMark>()))
+        {
+            var position = unit.transform.position;
+            _output.WriteLine("unit {0} side {1} hp {2} at {3} {4} {5}", unit.name, unit.Side, unit.UnitBase.Health.Hp,
+                Number(position.x), Number(position.y), Number(position.z));
+        }
+    }
+}

@@ -87,7 +87,7 @@ public static class Prefabs
 
         var knight = Body("Knight", UnitTypeEnum.Knight, null);
         var melee = knight.AddComponent<MeleeController>();
-        melee.Range = 1.6f;
+        melee.Range = 1.2f;
         melee.AttackAndMoveRange = 4;
         melee.MoveSpeed = 1.5f;
         melee.RotationSpeed = 3;
@@ -234,8 +234,8 @@ public static class Prefabs
         var hand = Part(unit, "B_R_Hand");
         var sword = Obj("Sword", unit.transform, hand.localPosition);
         var collider = sword.AddComponent<BoxCollider>();
-        collider.center = new Vector3(0, 0, 0.6f);
-        collider.size = new Vector3(0.3f, 0.15f, 1.2f);
+        collider.center = new Vector3(0, 0, 0.75f);
+        collider.size = new Vector3(0.3f, 0.3f, 1.5f);
         sword.AddComponent<Rigidbody>().useGravity = false;
         var weapon = sword.AddComponent<WeaponScript>();
         weapon.ConnectedRagdollElement = hand;
@@ -248,7 +248,7 @@ public static class Prefabs
         var unit = Body(name, type, null);
         var controller = unit.AddComponent<RangedController>();
         controller.Animator = unit.GetComponent<Animator>();
-        controller.FireMark = Obj("FireMark", unit.transform, new Vector3(0.3f, 1.4f, 0.5f)).transform;
+        controller.FireMark = Obj("FireMark", unit.transform, new Vector3(0, 1.4f, 0.5f)).transform;
         controller.ProjectilePrefab = projectile;
         controller.Range = range;
         controller.ProjectilePower = power;

@@ -377,7 +377,7 @@ namespace UnityEngine
             {
                 foreach (var field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)))
+                    if (field.IsInitOnly || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)))
                         continue;
                     bool copied;
                     var value = CopyValue(field.GetValue(source), map, out copied);
@@ -417,7 +417,7 @@ namespace UnityEngine
                 items.ForEach(x => list.Add(x));
                 return list;
             }
-            if (type.IsSerializable && !(value is Delegate))
+            if ((type.Attributes & TypeAttributes.Serializable) != 0 && !(value is Delegate))
             {
                 var serializableCopy = Activator.CreateInstance(type, true);
                 CopyFields(value, serializableCopy, map);

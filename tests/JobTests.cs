@@ -1,0 +1,313 @@
+using System.Linq;
+using Assets.Scripts.Levels;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// One test a job of ../shared/JOBS.md, played from the host example as a player would.
+/// </summary>
+public class JobTests
+{
+    [Fact]
+    public void MainMenuOpensLevelSelectGuardsCustomBattleAndExits()
+    {
+        var game = new Game();
+        Assert.Contains("image LevelSelectButton", game.Show());
+        var refused = game.Run("click CustomBattleButton", "show");
+        Assert.Contains("scene MainScene", refused);
+        Assert.Contains("text MessageText: Unlock at least level 10 to play custom battle !", refused);
+        var levelSelect = game.Run("click LevelSelectButton", "show");
+        Assert.Contains("image LevelEntry1:", levelSelect);
+        Assert.DoesNotContain("image LevelSelectButton", levelSelect);
+
+        GameStorageManager.UnlockLevel(9);
+        Assert.Contains("scene CustomBattle", game.Run("load MainScene", "click CustomBattleButton", "show"));
+        game.Run("load MainScene", "click ExitButton");
+        Assert.True(game.Host.HasQuit);
+    }
+
+    [Fact]
+    public void LevelSelectListsEveryLevelAndStartsOnlyPlayableOnes()
+    {
+        var game = new Game();
+        game.Run("click LevelSelectButton");
+        var entries = Object.FindObjectsOfType<LevelEntryUI>();
+        Assert.Equal(Enumerable.Range(1, 52).Select(x => x.ToString()), entries.Select(x => x.NumberText.text));
+        Assert.Equal("Unlocked", entries[0].LockedImage.sprite.name);
+        Assert.Equal("Locked", entries[1].LockedImage.sprite.name);
+
+        Assert.Contains("scene MainScene", game.Run("click LevelEntry2", "show"));
+        Assert.Contains("scene Level1", game.Run("click LevelEntry1", "show"));
+        Assert.Equal("Level1", LevelPersistent.LoadedLevel);
+        Assert.Equal(1, LevelInfo.GetCurrentLevel());
+    }
+
+    [Fact]
+    public void GodModePasswordUnlocksEveryLevelForGood()
+    {
+        var game = new Game();
+        game.Run(Enumerable.Repeat("click GodModeCaller", 10).ToArray());
+        Assert.False(Game.Find<Transform>("GodModePanel").gameObject.activeSelf);
+        game.Run("click GodModeCaller", "type GodModePassInput wrong", "click GodModeAcceptButton");
+        Assert.True(Game.Find<Transform>("GodModePanel").gameObject.activeSelf);
+        Assert.False(GameStorageManager.IsLevelUnlocked(0));
+
+        game.Run("type GodModePassInput GOD_MODE_PASSWORD", "click GodModeAcceptButton");
+        Assert.False(Game.Find<Transform>("GodModePanel").gameObject.activeSelf);
+        new Game(null, game.PlayerPrefsPath);
+        Assert.Equal(51, GameStorageManager.MaxUnlockedLevel());
+        Assert.True(GameStorageManager.AllLevelsModels.All(x => x.IsUnlocked));
+    }
+
+    [Fact]
+    public void DeploymentPlacesSpendsDeletesAndRefunds()
+    {
+        var game = new Game("Level1");
+        var archer = game.Place(UnitTypeEnum.Archer, 2, -8);
+        Assert.Equal(1, archer.Side);
+        Assert.Equal(new Color(0, 1, 0), Game.Find<Image>("Archer").color);
+        var screen = game.Show();
+        Assert.Contains("text Cash1Text: Cash : 480", screen);
+        Assert.Contains("text UnitsLeft1Text: Units left : 5", screen);
+        Assert.DoesNotContain("Cash2Text", screen);
+        Assert.Null(game.Place(UnitTypeEnum.Archer, 0, 0));
+
+        Assert.Contains("text MessageText: Unit deployment will be enabled in next maps.", game.Run("click Wizard", "show"));
+        game.Run("click DeleteToolButton", "tap 2 -8", "wait 0.1");
+        Assert.Empty(Game.Units(1));
+        Assert.Contains("text Cash1Text: Cash : 600", game.Show());
+    }
+
+    [Fact]
+    public void InfoPanelShowsThePickedEntryWhileToggledOn()
+    {
+        var game = new Game("Level1");
+        game.Run("click Knight");
+        Assert.DoesNotContain("InfoTitle", game.Show());
+        var screen = game.Run("click InfoToggle", "show");
+        Assert.Contains("text InfoTitle: Knight", screen);
+        Assert.Contains("text InfoTotalHp: 300", screen);
+        Assert.Contains("text InfoHpPerPart: 60", screen);
+        Assert.Contains("text InfoRange: NaN", screen);
+        Assert.Contains("text InfoRange: 12", game.Run("click Archer", "show"));
+        Assert.DoesNotContain("InfoTitle", game.Run("click InfoToggle", "show"));
+    }
+
+    [Fact]
+    public void BattleStartsOnlyWithUnitsAndSwitchesThePanels()
+    {
+        var game = new Game("Level1");
+        Assert.Contains("text MessageText: You must place at least one unit !", game.Run("click StartBattleButton", "show"));
+        Assert.Equal(GameStateEnum.Deployment, Game.Find<GameManager>().GameState);
+
+        game.Place(UnitTypeEnum.Knight, 0, -8);
+        var screen = game.Run("click StartBattleButton", "show");
+        Assert.Equal(GameStateEnum.Battle, Game.Find<GameManager>().GameState);
+        Assert.DoesNotContain("StartBattleButton", screen);
+        Assert.Contains("image StatusToggle", screen);
+        Assert.Contains("text SpeedText: Time 1.00", screen);
+        var music = Game.Find<AudioSource>();
+        Assert.Equal("BattleClip", music.clip.name);
+        Assert.True(music.isPlaying);
+    }
+}
+
+public class BattleJobTests
+{
+    [Fact]
+    public void MeleeUnitsCloseInAndHitsLowerPartsAndTotalHp()
+    {
+        var game = Game.CustomBattle();
+        var blue = game.Place(UnitTypeEnum.Knight, 0, -5);
+        var red = game.Place(UnitTypeEnum.Knight, 0, 5);
+        game.Run("click StartBattleButton", "wait 8");
+        Assert.InRange(Vector3.Distance(blue.transform.position, red.transform.position), 0, 1.6f);
+        Assert.True(blue.GetComponent<Animator>().GetBool("Attack1Trigger") || red.GetComponent<Animator>().GetBool("Attack1Trigger"));
+        Assert.True(blue.UnitBase.Health.Hp + red.UnitBase.Health.Hp < 600);
+        foreach (var unit in new[] { blue, red })
+            Assert.Equal(300 - unit.UnitBase.Health.Hp, unit.UnitBase.RagdollManager.ElementHealths.Sum(x => x.MaxHealth - x.Health));
+    }
+
+    [Fact]
+    public void ArchersStopInsideTheirRangeAndShootEachOther()
+    {
+        var game = Game.CustomBattle();
+        var blue = game.Place(UnitTypeEnum.Archer, 0, -14);
+        var red = game.Place(UnitTypeEnum.Archer, 0, 14);
+        game.Run("click StartBattleButton", "wait 12");
+        Assert.InRange(Vector3.Distance(blue.transform.position, red.transform.position), 10, 12);
+        Assert.True(blue.UnitBase.Health.Hp < 200 && red.UnitBase.Health.Hp < 200);
+    }
+
+    [Fact]
+    public void CrewMansTheCannonWhichFiresUntilTheCrewDies()
+    {
+        var game = Game.CustomBattle();
+        var crew = game.Place(UnitTypeEnum.Cannon, 0, -10);
+        game.Place(UnitTypeEnum.Knight, 0, 10);
+        var cannon = Game.Find<CannonScript>();
+        int prepared = 0, fired = 0;
+        cannon.PrepareToFire += () => prepared++;
+        cannon.Fired += () => fired++;
+        game.Run("click StartBattleButton", "wait 10");
+        Assert.True(crew.GetComponent<CrewUnitController>().IsOnPosition);
+        Assert.True(fired > 0 && prepared >= fired);
+
+        crew.UnitBase.Health.DrainHp();
+        var firedBefore = fired;
+        game.Run("wait 10");
+        Assert.Equal(firedBefore, fired);
+    }
+
+    [Fact]
+    public void ProximityBombLightsExplodesAndKillsItsOwnUnit()
+    {
+        var game = Game.CustomBattle();
+        var exploder = game.Place(UnitTypeEnum.Exploder, 0, -5);
+        var knight = game.Place(UnitTypeEnum.Knight, 0, 5);
+        var bomb = Game.Find<ProximityBombScript>();
+        game.Run("click StartBattleButton");
+        for (var i = 0; i < 100 && !bomb.FlareTransform.gameObject.activeSelf; i++)
+            game.Run("wait 0.1");
+        Assert.True(bomb.FlareTransform.gameObject.activeSelf);
+        game.Run("wait 1.5");
+        Assert.True(bomb == null);
+        Assert.False(exploder.UnitBase.IsAlive);
+        Assert.True(knight.UnitBase.Health.Hp < 300);
+        Assert.NotEqual(Vector3.zero, knight.GetComponentInChildren<WeaponScript>().Rigidbody.velocity);
+    }
+
+    [Fact]
+    public void TappedUnitShowsItsHealthAndPartsInBattle()
+    {
+        var game = Game.CustomBattle();
+        game.Place(UnitTypeEnum.Knight, 0, -14);
+        var archer = game.Place(UnitTypeEnum.Archer, 0, 14);
+        Assert.Contains("text SelectUnitText", game.Run("click StartBattleButton", "show"));
+        var screen = game.Run("tap 0 14", "show");
+        Assert.Contains("text UnitTitleText: Archer", screen);
+        Assert.Contains("text UnitHpText: Total Hp : 200", screen);
+        Assert.Contains("image PartHead: 0 1 0 1", screen);
+        Assert.Contains("text PartHealthText: Head : 40 / 40", game.Run("click PartHead", "show"));
+
+        archer.UnitBase.RagdollManager.Head.Hit(45);
+        screen = game.Show();
+        Assert.Contains("text UnitHpText: Total Hp : 155", screen);
+        Assert.Contains("image PartHead: 0 0 0 1", screen);
+        Assert.Contains("text PartHealthText: Head : -5 / 40", screen);
+        Assert.DoesNotContain("PartHead", game.Run("click StatusToggle", "show"));
+        Assert.Contains("PartHead", game.Run("click StatusToggle", "show"));
+    }
+
+    [Fact]
+    public void TimeStepsMoveOneAtATimeAndPauseToggles()
+    {
+        var game = new Game("Level1");
+        game.Place(UnitTypeEnum.Knight, 0, -8);
+        game.Run("click StartBattleButton");
+        Assert.False(Game.Find<Button>("SpeedUpButton").interactable);
+        Assert.Contains("text SpeedText: Time .50", game.Run("click SpeedDownButton", "click SpeedDownButton", "show"));
+        Assert.Equal(0.5f, Time.timeScale);
+        Assert.Equal(0.01f, Time.fixedDeltaTime, 5);
+        Assert.Contains("text SpeedText: Pause", game.Run("click PlayPauseButton", "show"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains("text SpeedText: Time 1.00", game.Run("click PlayPauseButton", "show"));
+        Assert.Contains("text SpeedText: Pause", game.Run("click SpeedDownButton", "click SpeedDownButton", "click SpeedDownButton", "click SpeedDownButton", "click SpeedDownButton", "show"));
+        Assert.False(Game.Find<Button>("SpeedDownButton").interactable);
+        Assert.True(Game.Find<Button>("SpeedUpButton").interactable);
+    }
+}
+
+public class SceneJobTests
+{
+    [Fact]
+    public void CameraMovesWithHeldButtonsOrJoysticksInsideItsBounds()
+    {
+        var game = new Game("Level1");
+        var camera = Camera.main.transform;
+        var start = camera.position;
+        game.Run("hold MoveForward", "wait 1");
+        Assert.Equal(new Color(0.5f, 0.5f, 1), Game.Find<Image>("MoveForward").color);
+        Assert.InRange(camera.position.z - start.z, 4.8f, 5.2f);
+        Assert.Equal(start.y, camera.position.y, 3);
+        game.Run("wait 20");
+        Assert.Equal(30, camera.position.z, 3);
+        game.Run("release MoveForward");
+        Assert.Equal(Color.white, Game.Find<Image>("MoveForward").color);
+
+        Object.Destroy(Game.Find<MoveControllerUI>().gameObject);
+        Game.Find<UltimateJoystick>("LookJoystick").position = new Vector2(0, -1);
+        game.Run("wait 2");
+        // The pitch is clamped after it is applied, so the camera may show one frame's turn past it.
+        Assert.InRange(camera.localEulerAngles.x, 79.99f, 81.01f);
+        var label = Game.Find<GuiSnapToObject>();
+        var onScreen = Camera.main.WorldToScreenPoint(label.SnapTo.position);
+        Assert.Equal(onScreen.x, label.transform.position.x, 2);
+        Assert.Equal(onScreen.y, label.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void WalkerStandsAwayFromThePlanetAndDriverWalksToItsTarget()
+    {
+        var game = new Game("Sandbox");
+        game.Run("wait 0.5");
+        var walker = Game.Find<Transform>("Walker");
+        var away = (walker.position - Game.Find<Transform>("Planet").position).normalized;
+        Assert.InRange(Vector3.Angle(walker.up, away), 0, 0.5f);
+        Assert.InRange(Vector3.Angle(Game.Find<PlayerMachine>().up, away), 0, 0.5f);
+        var toCamera = Camera.main.transform.position - walker.position;
+        Assert.Equal(2, Vector3.Dot(toCamera, walker.up), 2);
+        var forward = Camera.main.transform.forward;
+        Input.mousePosition += new Vector3(0, 100, 0);
+        game.Run("wait 0.1");
+        Assert.InRange(Vector3.Angle(forward, Camera.main.transform.forward), 9, 11);
+
+        var driver = Game.Find<TabsAIMelee>();
+        Assert.Equal(new Vector3(1, 0, 1).normalized, driver.state.move);
+        Assert.Equal(0, driver.state.actionIndex);
+        driver.transform.position = driver.MoveTarget.position - new Vector3(0, 0, 0.4f);
+        game.Run("wait 0.1");
+        Assert.Equal(Vector3.zero, driver.state.move);
+        Assert.Equal(0, driver.state.actionIndex);
+        // Stopped, it stays stopped out to 0.75, where the target is in front: it attacks.
+        driver.transform.position = driver.MoveTarget.position - new Vector3(0, 0, 0.7f);
+        game.Run("wait 0.1");
+        Assert.Equal(Vector3.zero, driver.state.move);
+        Assert.Equal(1, driver.state.actionIndex);
+
+        var prop = Game.Find<Rigidbody>("Prop");
+        prop.mass = 10;
+        Game.Find<RootMotion.Dynamics.PropRoot>().currentProp = null;
+        game.Run("wait 0.1");
+        Assert.Equal(3, prop.mass);
+    }
+
+    [Fact]
+    public void SceneHelpersSpawnBlinkRewindAndCache()
+    {
+        var game = new Game("Level1");
+        game.Run("wait 4");
+        var box = Game.Find<Renderer>("Clouds").bounds;
+        var clouds = Object.FindObjectsOfType<PrefabScaler>();
+        Assert.NotEmpty(clouds);
+        Assert.All(clouds, x => Assert.Equal(new Vector3(3, 1, 2), x.transform.localScale));
+        Assert.All(clouds, x => Assert.True(box.min.Less(x.transform.position + Vector3.one * 0.001f) && box.max.Greater(x.transform.position - Vector3.one * 0.001f)));
+        var lost = Object.Instantiate(Prefabs.Cloud, new Vector3(0, 0, -100), Quaternion.identity);
+        game.Run("wait 1.5");
+        Assert.True(lost == null);
+
+        var blinker = Game.Find<CanvasGroupBlinker>();
+        var alphas = Enumerable.Range(0, 40).Select(x => { game.Run("wait 0.1"); return blinker.CanvasGroup.alpha; }).ToList();
+        Assert.InRange(alphas.Min(), 0.2f, 0.35f);
+        Assert.InRange(alphas.Max(), 0.85f, 1);
+        Assert.Same(Game.Find<GameManager>(), ScriptManager.GetSingletonScript<GameManager>());
+        Assert.Equal(2, Game.Units(2).Single().Side);
+
+        game.Run("load MainScene");
+        Assert.Equal(60, Application.targetFrameRate);
+        Assert.Equal(13, UnityEngine.EventSystems.EventSystem.current.pixelDragThreshold);
+        game.Run("click LevelSelectButton", "wait 0.1");
+        Assert.Equal(1, Game.Find<Scrollbar>().value);
+    }
+}

@@ -53,7 +53,9 @@ public class JobTests
         Assert.True(Game.Find<Transform>("GodModePanel").gameObject.activeSelf);
         Assert.False(GameStorageManager.IsLevelUnlocked(0));
 
-        game.Run("type GodModePassInput GOD_MODE_PASSWORD", "click GodModeAcceptButton");
+        game.Run("click GodModeCloseButton");
+        Assert.False(Game.Find<Transform>("GodModePanel").gameObject.activeSelf);
+        game.Run("click GodModeCaller", "type GodModePassInput GOD_MODE_PASSWORD", "click GodModeAcceptButton");
         Assert.False(Game.Find<Transform>("GodModePanel").gameObject.activeSelf);
         new Game(null, game.PlayerPrefsPath);
         Assert.Equal(51, GameStorageManager.MaxUnlockedLevel());
@@ -72,6 +74,7 @@ public class JobTests
         Assert.Contains("text UnitsLeft1Text: Units left : 5", screen);
         Assert.DoesNotContain("Cash2Text", screen);
         Assert.Null(game.Place(UnitTypeEnum.Archer, 0, 0));
+        Assert.Null(game.Place(UnitTypeEnum.Archer, -17, -8));
 
         Assert.Contains("text MessageText: Unit deployment will be enabled in next maps.", game.Run("click Wizard", "show"));
         game.Run("click DeleteToolButton", "tap 2 -8", "wait 0.1");
@@ -135,7 +138,14 @@ public class BattleJobTests
         var game = Game.CustomBattle();
         var blue = game.Place(UnitTypeEnum.Archer, 0, -14);
         var red = game.Place(UnitTypeEnum.Archer, 0, 14);
-        game.Run("click StartBattleButton", "wait 12");
+        game.Run("click StartBattleButton", "wait 8");
+        var pinned = false;
+        for (var i = 0; i < 40 && !pinned; i++)
+        {
+            game.Run("wait 0.1");
+            pinned = Object.FindObjectsOfType<ProjectileArrow>().Any(x => x.DebugIsPinned && x.transform.parent.GetComponent<ElementHealth>());
+        }
+        Assert.True(pinned);
         Assert.InRange(Vector3.Distance(blue.transform.position, red.transform.position), 10, 12);
         Assert.True(blue.UnitBase.Health.Hp < 200 && red.UnitBase.Health.Hp < 200);
     }
@@ -145,7 +155,7 @@ public class BattleJobTests
     {
         var game = Game.CustomBattle();
         var crew = game.Place(UnitTypeEnum.Cannon, 0, -10);
-        game.Place(UnitTypeEnum.Knight, 0, 10);
+        var knight = game.Place(UnitTypeEnum.Knight, 6, 10);
         var cannon = Game.Find<CannonScript>();
         int prepared = 0, fired = 0;
         cannon.PrepareToFire += () => prepared++;
@@ -153,6 +163,10 @@ public class BattleJobTests
         game.Run("click StartBattleButton", "wait 10");
         Assert.True(crew.GetComponent<CrewUnitController>().IsOnPosition);
         Assert.True(fired > 0 && prepared >= fired);
+        var toEnemy = knight.transform.position - cannon.transform.position;
+        toEnemy.y = 0;
+        Assert.InRange(Vector3.Angle(toEnemy, cannon.transform.forward), 0, cannon.FrontAngle);
+        Assert.Equal(0, cannon.transform.forward.y, 4);
 
         crew.UnitBase.Health.DrainHp();
         var firedBefore = fired;

@@ -417,7 +417,7 @@ namespace UnityEngine
                 items.ForEach(x => list.Add(x));
                 return list;
             }
-            if ((type.Attributes & TypeAttributes.Serializable) != 0 && !(value is Delegate))
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
             {
                 var serializableCopy = Activator.CreateInstance(type, true);
                 CopyFields(value, serializableCopy, map);

@@ -65,16 +65,17 @@ public class Host
                     _output.WriteLine("unknown scene: " + argument);
                 break;
             case "click":
-                Pointer<IPointerClickHandler>(argument, x1 => x1.OnPointerClick(new PointerEventData(EventSystem.current)));
+                Pointer<IPointerClickHandler>(argument, handler => handler.OnPointerClick(new PointerEventData(EventSystem.current)));
                 break;
             case "hold":
-                Pointer<IPointerDownHandler>(argument, x1 => x1.OnPointerDown(new PointerEventData(EventSystem.current)));
+                Pointer<IPointerDownHandler>(argument, handler => handler.OnPointerDown(new PointerEventData(EventSystem.current)));
                 break;
             case "release":
-                Pointer<IPointerUpHandler>(argument, x1 => x1.OnPointerUp(new PointerEventData(EventSystem.current)));
+                Pointer<IPointerUpHandler>(argument, handler => handler.OnPointerUp(new PointerEventData(EventSystem.current)));
                 break;
             case "type":
-                var field = Find(argument) == null ? null : Find(argument).GetComponent<InputField>();
+                var target = Find(argument);
+                var field = target == null ? null : target.GetComponent<InputField>();
                 if (field == null)
                 {
                     _output.WriteLine("no active input field named " + argument);

@@ -138,7 +138,10 @@ public class Host
         EventSystem.PointerOverUI = false;
     }
 
-    /// <summary>Fire1 down for one frame with the mouse where the world point (x, 0, z) is on the screen.</summary>
+    /// <summary>
+    /// Fire1 down for one frame with the mouse where the world point (x, 0, z) is on the screen, then a
+    /// frame with it up again.
+    /// </summary>
     void Tap(float x, float z)
     {
         var sinceLastTap = DateTime.Now - _lastTap;
@@ -148,6 +151,7 @@ public class Host
         Input.HeldButtons.Add("Fire1");
         EnginePlayer.RunFrame();
         Input.HeldButtons.Remove("Fire1");
+        EnginePlayer.RunFrame();
         _lastTap = DateTime.Now;
     }
 

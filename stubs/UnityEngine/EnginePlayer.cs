@@ -58,7 +58,7 @@ namespace UnityEngine
         /// <summary>Live objects of the loaded scene, active or not.</summary>
         public static IEnumerable<GameObject> SceneObjects
         {
-            get { return Objects.Where(x => !x.IsDestroyed).ToList(); }
+            get { return Objects.ToList(); }
         }
 
         internal static void Register(GameObject gameObject)

@@ -72,8 +72,6 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         /// <summary>
         /// Listing typeof(RectTransform) makes the object a UI object, as in the engine.
         /// </summary>
@@ -88,7 +86,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)Components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _activeSelf; } }
 
         public bool activeInHierarchy
@@ -266,8 +263,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return (object)_parent == null ? this : _parent.root; } }
-        public int childCount { get { return Children.Count; } }
-        public Transform GetChild(int index) { return Children[index]; }
 
         public Vector3 position
         {

@@ -241,6 +241,12 @@ public static class Prefabs
         weapon.ConnectedRagdollElement = hand;
         weapon.Damage = 40;
         sword.AddComponent<WeaponPin>().PinTo = hand;
+        // The attack clip: a short swing of the weapon hand, back and out again.
+        var swing = Named<AnimationClip>("Attack1Trigger");
+        swing.path = hand.name;
+        swing.offset = new Vector3(0, 0, -0.8f);
+        swing.length = 0.6f;
+        unit.GetComponent<Animator>().clips.Add(swing);
     }
 
     static RangedController Ranged(string name, UnitTypeEnum type, Transform projectile, float range, float power, float reloadTime, float spread, float fireDelay)

@@ -1,6 +1,6 @@
 // Stand-in for the ragdoll and character library the scripts use (not the library itself): a puppet
 // whose muscles chain by their joints, props held by a prop root, and the third person user control
-// state. It moves no bodies; the engine stand-in's transforms carry the parts.
+// state. It moves no bodies but lets removed parts fall; the engine stand-in's transforms carry the parts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +50,7 @@ namespace RootMotion.Dynamics
 
         /// <summary>
         /// Takes the muscle with this joint and every muscle hanging from it out of the puppet; the joint
-        /// to its parent goes, so the part is no longer held.
+        /// to its parent goes, so the part is no longer held and falls as a loose body in its unit's hierarchy.
         /// </summary>
         public void RemoveMuscleRecursive(ConfigurableJoint joint, bool attachTarget, bool blockTargetAnimation)
         {
@@ -58,6 +58,7 @@ namespace RootMotion.Dynamics
             for (var i = 0; i < removed.Count; i++)
             {
                 var body = removed[i].joint.GetComponent<Rigidbody>();
+                body.isKinematic = false;
                 removed.AddRange(muscles.Where(x => x.joint.connectedBody == body && !removed.Contains(x)));
             }
             muscles = muscles.Except(removed).ToArray();

@@ -119,17 +119,25 @@ public class JobTests
 public class BattleJobTests
 {
     [Fact]
-    public void MeleeUnitsCloseInAndHitsLowerPartsAndTotalHp()
+    public void MeleeUnitsCloseInSwingAndFightUntilOneFalls()
     {
         var game = Game.CustomBattle();
         var blue = game.Place(UnitTypeEnum.Knight, 0, -5);
         var red = game.Place(UnitTypeEnum.Knight, 0, 5);
-        game.Run("click StartBattleButton", "wait 8");
+        game.Run("click StartBattleButton", "wait 5");
         Assert.InRange(Vector3.Distance(blue.transform.position, red.transform.position), 0, 1.6f);
-        Assert.True(blue.GetComponent<Animator>().GetBool("Attack1Trigger") || red.GetComponent<Animator>().GetBool("Attack1Trigger"));
-        Assert.True(blue.UnitBase.Health.Hp + red.UnitBase.Health.Hp < 600);
         foreach (var unit in new[] { blue, red })
+        {
+            // More than one hit: the swing takes the blade off the part and back.
+            Assert.InRange(unit.UnitBase.Health.Hp, 1, 260);
             Assert.Equal(300 - unit.UnitBase.Health.Hp, unit.UnitBase.RagdollManager.ElementHealths.Sum(x => x.MaxHealth - x.Health));
+        }
+
+        game.Run("wait 30");
+        var fallen = new[] { blue, red }.First(x => x.UnitBase.Health.Hp <= 0);
+        var position = fallen.transform.position;
+        Assert.Contains("side " + fallen.Side + " hp -", game.Run("wait 2", "show"));
+        Assert.Equal(position, fallen.transform.position);
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the game engine's services (not the engine itself): logging, the application, saved
-// preferences in one file, scene loading through the host, animator parameters, audio, particles and
+// preferences in one file, scene loading through the host, animator parameters and clips, audio, particles and
 // placeholder assets. Also the stand-in of the ad service, which is never ready.
 using System;
 using System.Collections.Generic;
@@ -54,10 +54,21 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps its bools and triggers; it plays no animation.</summary>
+    /// <summary>
+    /// Keeps its bools and triggers. A set trigger with a clip of its name starts that clip, which takes
+    /// the trigger; one clip plays at a time.
+    /// </summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> _parameters = new Dictionary<string, bool>();
+
+        /// <summary>The clips the host's assets give this animator, each played by the trigger of its name.</summary>
+        public List<AnimationClip> clips = new List<AnimationClip>();
+
+        AnimationClip _playing;
+        Transform _part;
+        float _time;
+        Vector3 _applied;
 
         public void SetBool(string name, bool value) { _parameters[name] = value; }
         public void SetTrigger(string name) { _parameters[name] = true; }
@@ -67,6 +78,35 @@ namespace UnityEngine
             bool value;
             return _parameters.TryGetValue(name, out value) && value;
         }
+
+        void Update()
+        {
+            if (_playing == null)
+            {
+                _playing = clips.Find(x => GetBool(x.name));
+                if (_playing == null)
+                    return;
+                _parameters[_playing.name] = false;
+                _part = Array.Find(GetComponentsInChildren<Transform>(), x => x.name == _playing.path);
+                _time = 0;
+            }
+            _time = Math.Min(_time + Time.deltaTime, _playing.length);
+            // Moved by the change since the last frame, so whatever else moves the part still counts.
+            var offset = _playing.offset * (float)Math.Sin(Math.PI * _time / _playing.length);
+            if (_part != null)
+                _part.localPosition += offset - _applied;
+            _applied = offset;
+            if (_time >= _playing.length)
+                _playing = null;
+        }
+    }
+
+    /// <summary>An animation asset: over its length it moves the part named path out by offset and back.</summary>
+    public class AnimationClip : Object
+    {
+        public string path;
+        public Vector3 offset;
+        public float length = 1;
     }
 
     public class AudioClip : Object

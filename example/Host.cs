@@ -90,6 +90,19 @@ public class Host
                 else
                     Tap(x, z);
                 break;
+            case "stick":
+                target = Find(argument);
+                var joystick = target == null ? null : target.GetComponent<UltimateJoystick>();
+                var axes = words.Length > 2 ? words[2].Split(' ') : new string[0];
+                if (joystick == null || axes.Length != 2 || !TryNumber(axes[0], out x) || !TryNumber(axes[1], out z))
+                {
+                    _output.WriteLine("usage: stick JOYSTICK X Y");
+                    break;
+                }
+                // The stick stays where it is pushed until the next stick command for it.
+                joystick.position = new Vector2(Mathf.Clamp(x, -1, 1), Mathf.Clamp(z, -1, 1));
+                EnginePlayer.RunFrame();
+                break;
             case "wait":
                 if (!TryNumber(argument, out seconds))
                     _output.WriteLine("usage: wait SECONDS");
@@ -160,19 +173,27 @@ public class Host
         return value == Math.Floor(value) ? ((long)value).ToString(CultureInfo.InvariantCulture) : value.ToString("0.00", CultureInfo.InvariantCulture);
     }
 
+    static string Numbers(Vector3 value)
+    {
+        return Number(value.x) + " " + Number(value.y) + " " + Number(value.z);
+    }
+
     public void Show()
     {
         var objects = EnginePlayer.SceneObjects.Where(x => x.activeInHierarchy).ToList();
         _output.WriteLine("scene " + SceneManager.GetActiveScene().name);
+        if (Camera.main != null)
+            _output.WriteLine("camera at {0} angles {1}", Numbers(Camera.main.transform.position), Numbers(Camera.main.transform.eulerAngles));
         foreach (var text in objects.SelectMany(x => x.GetComponents<Text>()).Where(x => x.enabled))
             _output.WriteLine("text {0}: {1}", text.name, text.text);
         foreach (var image in objects.SelectMany(x => x.GetComponents<Image>()).Where(x => x.enabled))
-            _output.WriteLine("image {0}: {1} {2} {3} {4}", image.name, Number(image.color.r), Number(image.color.g), Number(image.color.b), Number(image.color.a));
+            _output.WriteLine("image {0}: {1} {2} {3} {4}{5}", image.name, Number(image.color.r), Number(image.color.g), Number(image.color.b), Number(image.color.a),
+                image.sprite == null ? string.Empty : " " + image.sprite.name);
         foreach (var unit in objects.SelectMany(x => x.GetComponents<UnitMark>()))
-        {
-            var position = unit.transform.position;
-            _output.WriteLine("unit {0} side {1} hp {2} at {3} {4} {5}", unit.name, unit.Side, unit.UnitBase.Health.Hp,
-                Number(position.x), Number(position.y), Number(position.z));
-        }
+            _output.WriteLine("unit {0} side {1} hp {2} at {3}", unit.name, unit.Side, unit.UnitBase.Health.Hp, Numbers(unit.transform.position));
+        foreach (var walker in objects.SelectMany(x => x.GetComponents<Gravity>()))
+            _output.WriteLine("walker at {0} up {1}", Numbers(walker.transform.position), Numbers(walker.transform.up));
+        foreach (var driver in objects.SelectMany(x => x.GetComponents<TabsAIMelee>()))
+            _output.WriteLine("driver at {0} move {1} action {2}", Numbers(driver.transform.position), Numbers(driver.state.move), driver.state.actionIndex);
     }
 }

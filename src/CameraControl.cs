@@ -45,8 +45,6 @@ public class CameraControl : MonoBehaviour {
 
         // Each axis is clamped on its own against MinBounds/MaxBounds.
         RestictMove(MinBounds,MaxBounds);   //Ограничение диапозона перемещения камеры
-        // Clamps only the stored angle; the transform picks it up on the next ProcessRotation.
-        RestrictRotation(MinAngle, MaxAngle); //Ограничение угла обзора камеры
     }
 
     /// <summary>
@@ -99,6 +97,7 @@ public class CameraControl : MonoBehaviour {
         _rotation.y += pos.x * RotateSpeed;
         // Inverted so pushing the stick up tilts the camera up.
         _rotation.x += (pos.y * RotateSpeed * -1f);
+        RestrictRotation(MinAngle, MaxAngle); //Ограничение угла обзора камеры
         transform.localEulerAngles = _rotation;
     }
     //Обработка перемещения камеры

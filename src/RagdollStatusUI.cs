@@ -148,6 +148,10 @@ public class RagdollStatusUI : MonoBehaviour {
 
   private void UnitManager_UnitDeseleted()
   {
+    if ( _selectedUnitMark )
+      _selectedUnitMark.UnitBase.RagdollManager.TakeDamage -= RagdollManager_TakeDamage;
+    _selectedUnitMark = null;
+    CheckVisibility( );
   }
 
   private void UnitManager_UnitSelected( UnitMark unitMark )

@@ -31,11 +31,11 @@ public class JobTests
     public void LevelSelectListsEveryLevelAndStartsOnlyPlayableOnes()
     {
         var game = new Game();
-        game.Run("click LevelSelectButton");
+        var screen = game.Run("click LevelSelectButton", "show");
         var entries = Object.FindObjectsOfType<LevelEntryUI>();
         Assert.Equal(Enumerable.Range(1, 52).Select(x => x.ToString()), entries.Select(x => x.NumberText.text));
-        Assert.Equal("Unlocked", entries[0].LockedImage.sprite.name);
-        Assert.Equal("Locked", entries[1].LockedImage.sprite.name);
+        Assert.Contains("image LevelEntry1: 1 1 1 1 Unlocked", screen);
+        Assert.Contains("image LevelEntry2: 1 1 1 1 Locked", screen);
 
         Assert.Contains("scene MainScene", game.Run("click LevelEntry2", "show"));
         Assert.Contains("scene Level1", game.Run("click LevelEntry1", "show"));
@@ -220,6 +220,7 @@ public class BattleJobTests
         Assert.Contains("text PartHealthText: Head : -5 / 40", screen);
         Assert.DoesNotContain("PartHead", game.Run("click StatusToggle", "show"));
         Assert.Contains("PartHead", game.Run("click StatusToggle", "show"));
+        Assert.Contains("text SelectUnitText", game.Run("tap 10 0", "show"));
     }
 
     [Fact]
@@ -247,22 +248,14 @@ public class SceneJobTests
     public void CameraMovesWithHeldButtonsOrJoysticksInsideItsBounds()
     {
         var game = new Game("Level1");
-        var camera = Camera.main.transform;
-        var start = camera.position;
-        game.Run("hold MoveForward", "wait 1");
-        Assert.Equal(new Color(0.5f, 0.5f, 1), Game.Find<Image>("MoveForward").color);
-        Assert.InRange(camera.position.z - start.z, 4.8f, 5.2f);
-        Assert.Equal(start.y, camera.position.y, 3);
-        game.Run("wait 20");
-        Assert.Equal(30, camera.position.z, 3);
-        game.Run("release MoveForward");
-        Assert.Equal(Color.white, Game.Find<Image>("MoveForward").color);
+        Assert.Contains("camera at 0 20 -28 angles 40 0 0", game.Show());
+        var screen = game.Run("hold MoveForward", "wait 1", "show");
+        Assert.Contains("image MoveForward: 0.50 0.50 1 1", screen);
+        Assert.Contains("camera at 0 20 -22.90 angles 40 0 0", screen);
+        Assert.Contains("camera at 0 20 30 ", game.Run("wait 20", "show"));
+        Assert.Contains("image MoveForward: 1 1 1 1", game.Run("release MoveForward", "show"));
 
-        Object.Destroy(Game.Find<MoveControllerUI>().gameObject);
-        Game.Find<UltimateJoystick>("LookJoystick").position = new Vector2(0, -1);
-        game.Run("wait 2");
-        // The pitch is clamped after it is applied, so the camera may show one frame's turn past it.
-        Assert.InRange(camera.localEulerAngles.x, 79.99f, 81.01f);
+        Assert.Contains("angles 80", game.Run("stick LookJoystick 0 -1", "wait 2", "show"));
         var label = Game.Find<GuiSnapToObject>();
         var onScreen = Camera.main.WorldToScreenPoint(label.SnapTo.position);
         Assert.Equal(onScreen.x, label.transform.position.x, 2);
@@ -273,10 +266,11 @@ public class SceneJobTests
     public void WalkerStandsAwayFromThePlanetAndDriverWalksToItsTarget()
     {
         var game = new Game("Sandbox");
-        game.Run("wait 0.5");
+        var screen = game.Run("wait 0.5", "show");
+        Assert.Contains("walker at 3 4 0 up 0.60 0.80 0", screen);
+        Assert.Contains("driver at 20 0 0 move 0.71 0 0.71 action 0", screen);
         var walker = Game.Find<Transform>("Walker");
         var away = (walker.position - Game.Find<Transform>("Planet").position).normalized;
-        Assert.InRange(Vector3.Angle(walker.up, away), 0, 0.5f);
         Assert.InRange(Vector3.Angle(Game.Find<PlayerMachine>().up, away), 0, 0.5f);
         var toCamera = Camera.main.transform.position - walker.position;
         Assert.Equal(2, Vector3.Dot(toCamera, walker.up), 2);
@@ -286,8 +280,6 @@ public class SceneJobTests
         Assert.InRange(Vector3.Angle(forward, Camera.main.transform.forward), 9, 11);
 
         var driver = Game.Find<TabsAIMelee>();
-        Assert.Equal(new Vector3(1, 0, 1).normalized, driver.state.move);
-        Assert.Equal(0, driver.state.actionIndex);
         driver.transform.position = driver.MoveTarget.position - new Vector3(0, 0, 0.4f);
         game.Run("wait 0.1");
         Assert.Equal(Vector3.zero, driver.state.move);

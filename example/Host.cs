@@ -94,14 +94,16 @@ public class Host
                 target = Find(argument);
                 var joystick = target == null ? null : target.GetComponent<UltimateJoystick>();
                 var axes = words.Length > 2 ? words[2].Split(' ') : new string[0];
-                if (joystick == null || axes.Length != 2 || !TryNumber(axes[0], out x) || !TryNumber(axes[1], out z))
+                if (joystick == null)
+                    _output.WriteLine("no active joystick named " + argument);
+                else if (axes.Length != 2 || !TryNumber(axes[0], out x) || !TryNumber(axes[1], out z))
+                    _output.WriteLine("usage: stick NAME X Y");
+                else
                 {
-                    _output.WriteLine("usage: stick JOYSTICK X Y");
-                    break;
+                    // The stick stays where it is pushed until the next stick command for it.
+                    joystick.position = new Vector2(Mathf.Clamp(x, -1, 1), Mathf.Clamp(z, -1, 1));
+                    EnginePlayer.RunFrame();
                 }
-                // The stick stays where it is pushed until the next stick command for it.
-                joystick.position = new Vector2(Mathf.Clamp(x, -1, 1), Mathf.Clamp(z, -1, 1));
-                EnginePlayer.RunFrame();
                 break;
             case "wait":
                 if (!TryNumber(argument, out seconds))

@@ -184,8 +184,9 @@ public class Host
     {
         var objects = EnginePlayer.SceneObjects.Where(x => x.activeInHierarchy).ToList();
         _output.WriteLine("scene " + SceneManager.GetActiveScene().name);
-        if (Camera.main != null)
-            _output.WriteLine("camera at {0} angles {1}", Numbers(Camera.main.transform.position), Numbers(Camera.main.transform.eulerAngles));
+        var camera = Camera.main;
+        if (camera != null)
+            _output.WriteLine("camera at {0} angles {1}", Numbers(camera.transform.position), Numbers(camera.transform.eulerAngles));
         foreach (var text in objects.SelectMany(x => x.GetComponents<Text>()).Where(x => x.enabled))
             _output.WriteLine("text {0}: {1}", text.name, text.text);
         foreach (var image in objects.SelectMany(x => x.GetComponents<Image>()).Where(x => x.enabled))

@@ -152,7 +152,7 @@ public class CannonScript : MonoBehaviour
         var ret = tr.GetComponents<ProjectileScript>().ToList();
         // Takes scripts from the prefab root and its children, so one prefab can launch several
         // projectiles.
-        ret.AddRange(tr.GetComponentsInChildren<ProjectileScript>());
+        ret.AddRange(tr.GetComponentsInChildren<ProjectileScript>().Except(ret));
         return ret;
     }
 

@@ -5,12 +5,14 @@ using UnityEngine;
 /// </summary>
 public class ComponentCacheEntry
 {
-    public ComponentCacheEntry(Transform owner, Component cachedComponent)
+    public ComponentCacheEntry(Transform owner, Component cachedComponent, System.Type componentType)
     {
         Owner = owner;
         CachedComponent = cachedComponent;
+        ComponentType = componentType;
     }
 
     public Transform Owner { get; private set; }
     public Component CachedComponent { get; private set; }
+    public System.Type ComponentType { get; private set; }
 }

@@ -97,8 +97,7 @@ public class DeploymentInfoUI : MonoBehaviour {
     }
     else
     {
-      // RangeText is not cleared here and keeps its last value.
-      TitleText.text = DamageText.text = TotalHpText.text = HpPerPartText.text = SpeedText.text = string.Empty;
+      TitleText.text = DamageText.text = TotalHpText.text = HpPerPartText.text = SpeedText.text = RangeText.text = string.Empty;
     }
   }
 

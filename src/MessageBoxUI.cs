@@ -27,7 +27,10 @@ public class MessageBoxUI : MonoBehaviour
 
     void OnDestroy()
     {
-        _messageBoxUI = null;
+        if (_messageBoxUI == this)
+        {
+            _messageBoxUI = null;
+        }
     }
 
     public static void ShowMessage(string text, MessageTypeEnum messageType = MessageTypeEnum.Nofication)

@@ -242,7 +242,7 @@ public class RagdollStatusUI : MonoBehaviour {
   private void DisplayHealth( ElementHealth elementHealth, Image imageToDisplay )
   {
     if ( !elementHealth )
-      imageToDisplay.enabled = true;
+      imageToDisplay.enabled = false;
     else
     {
       imageToDisplay.enabled = true;

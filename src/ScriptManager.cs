@@ -76,15 +76,18 @@ public class ScriptManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Cache is keyed by the transform's instance ID only, so the first T stored for a transform is
-    /// returned for every later call with that transform.
+    /// Cache is keyed by the transform's instance ID and T.
     /// </summary>
     public static T GetComponentSelf<T>(Transform transform)
         where T : Component
     {
+        if (Current == null)
+        {
+            return null;
+        }
         lock (Current)
         {
-            var cacheEntry = Current._componentsOwnesCacheSelf.FirstOrDefault(x => x.Owner.GetInstanceID() == transform.GetInstanceID());
+            var cacheEntry = Current._componentsOwnesCacheSelf.FirstOrDefault(x => x.Owner.GetInstanceID() == transform.GetInstanceID() && x.ComponentType == typeof(T));
             if (cacheEntry == null)
             {
                 var component = transform.GetComponent<T>();
@@ -92,7 +95,7 @@ public class ScriptManager : MonoBehaviour
                 {
                     return null;
                 }
-                Current._componentsOwnesCacheSelf.Add(new ComponentCacheEntry(transform, component));
+                Current._componentsOwnesCacheSelf.Add(new ComponentCacheEntry(transform, component, typeof(T)));
                 return component;
             }
             return cacheEntry.CachedComponent as T;
@@ -106,9 +109,13 @@ public class ScriptManager : MonoBehaviour
     public static T GetComponentSelfChildren<T>(Transform transform)
         where T : Component
     {
+        if (Current == null)
+        {
+            return null;
+        }
         lock (Current)
         {
-            var cacheEntry = Current._componentsOwnesCacheSelfChild.FirstOrDefault(x => x.Owner.GetInstanceID() == transform.GetInstanceID());
+            var cacheEntry = Current._componentsOwnesCacheSelfChild.FirstOrDefault(x => x.Owner.GetInstanceID() == transform.GetInstanceID() && x.ComponentType == typeof(T));
             if (cacheEntry == null)
             {
                 var component = transform.GetComponent<T>();
@@ -120,7 +127,7 @@ public class ScriptManager : MonoBehaviour
                 {
                     return null;
                 }
-                Current._componentsOwnesCacheSelfChild.Add(new ComponentCacheEntry(transform, component));
+                Current._componentsOwnesCacheSelfChild.Add(new ComponentCacheEntry(transform, component, typeof(T)));
                 return component;
             }
             return cacheEntry.CachedComponent as T;
@@ -133,10 +140,14 @@ public class ScriptManager : MonoBehaviour
     public static List<T> GetComponentsSelf<T>(Transform transform)
         where T : Component
     {
+        if (Current == null)
+        {
+            return new List<T>();
+        }
         lock (Current)
         {
             var cacheEntry =
-                Current._componentsOwnesCacheSelfMulti.FirstOrDefault(x => x.Owner.GetInstanceID() == transform.GetInstanceID());
+                Current._componentsOwnesCacheSelfMulti.FirstOrDefault(x => x.Owner.GetInstanceID() == transform.GetInstanceID() && x.ComponentType == typeof(T));
             if (cacheEntry == null)
             {
                 var components = transform.GetComponents<T>().ToList();
@@ -145,35 +156,35 @@ public class ScriptManager : MonoBehaviour
                     return new List<T>();
                 }
                 Current._componentsOwnesCacheSelfMulti.Add(new ComponentCacheEntryMultiple(transform,
-                    components.Select(x => (Component)x).ToList()));
+                    components.Select(x => (Component)x).ToList(), typeof(T)));
                 return components;
             }
             return cacheEntry.CachedComponent.Select(x => (T)x).ToList();
         }
     }
 
-    /// <summary>
-    /// Components on the transform itself are listed twice, because GetComponentsInChildren also
-    /// includes the transform's own components.
-    /// </summary>
     public static List<T> GetComponentsSelfChildren<T>(Transform transform)
         where T : Component
     {
+        if (Current == null)
+        {
+            return new List<T>();
+        }
         lock (Current)
         {
             var cacheEntry =
-                Current._componentsOwnesCacheSelfChildMulti.FirstOrDefault(x => x.Owner.GetInstanceID() == transform.GetInstanceID());
+                Current._componentsOwnesCacheSelfChildMulti.FirstOrDefault(x => x.Owner.GetInstanceID() == transform.GetInstanceID() && x.ComponentType == typeof(T));
 
             if (cacheEntry == null)
             {
                 var components = transform.GetComponents<T>().ToList();
-                components.AddRange(transform.GetComponentsInChildren<T>().ToList());
+                components.AddRange(transform.GetComponentsInChildren<T>().Except(components).ToList());
                 if (components.Count == 0)
                 {
                     return new List<T>();
                 }
                 Current._componentsOwnesCacheSelfChildMulti.Add(new ComponentCacheEntryMultiple(transform,
-                    components.Select(x => (Component)x).ToList()));
+                    components.Select(x => (Component)x).ToList(), typeof(T)));
                 return components;
             }
             // Each call copies the cached list, so callers may change the returned list without

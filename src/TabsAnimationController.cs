@@ -47,13 +47,13 @@ public class TabsAnimationController : MonoBehaviour {
             Animator.SetBool(MovingAnimationName, MeleeController.IsMoving);
             Animator.SetBool("Running",           MeleeController.IsMoving);
 
+            if (MeleeController.IsAttacking) {
+                // Set on every frame while IsAttacking is true.
+                Animator.SetTrigger(AttackAnimation);
+            }
         } catch (System.Exception) {
             // Logs the root name to show which vehicle lacks an Animator or MeleeController.
             Debug.Log("ERRRR "+transform.root.name);
-        }
-        if (MeleeController.IsAttacking) {
-            // Set on every frame while IsAttacking is true.
-            Animator.SetTrigger(AttackAnimation);
         }
     }
 }

@@ -129,6 +129,7 @@ public class UnitDeploymentManager:
         if (IsDeleteToolSelected)
         {
             var deployment = hitObj.root.GetComponentInChildren<UnitDeploymentMark>();
+            if (deployment == null) return;
             // Only units placed by this manager can be removed; any other hit is ignored.
             var item = _placedObjects.FirstOrDefault(x => x.GetInstanceID() == deployment.GetInstanceID());
             if (item == null) return;

@@ -20,7 +20,7 @@ public class WeaponPin : MonoBehaviour
 		var rotation = Quaternion.Lerp(transform.rotation, PinTo.transform.rotation, Time.deltaTime * SpeedRotation);
 		transform.rotation = rotation;
 
-		var position = Vector3.Lerp(transform.position, PinTo.transform.position, SpeedPosition);
+		var position = Vector3.Lerp(transform.position, PinTo.transform.position, Time.deltaTime * SpeedPosition);
 		transform.position = position;
 	}
 }

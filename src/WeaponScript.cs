@@ -60,6 +60,15 @@ public class WeaponScript : WeaponBase
 		_pinedElementHealth.ElementDisconnected += _pinedElementHealth_ElementDisconnected;
 	}
 
+	void OnDestroy()
+	{
+		if (_pinedElementHealth != null)
+		{
+			_pinedElementHealth.ElementDestoyed -= _pinedElementHealth_ElementDestoyed;
+			_pinedElementHealth.ElementDisconnected -= _pinedElementHealth_ElementDisconnected;
+		}
+	}
+
 	void _pinedElementHealth_ElementDisconnected(ElementHealth elementHealth)
 	{
 		Disable();

@@ -77,7 +77,9 @@ public class JobTests
         Assert.Null(game.Place(UnitTypeEnum.Archer, -17, -8));
 
         Assert.Contains("text MessageText: Unit deployment will be enabled in next maps.", game.Run("click Wizard", "show"));
-        game.Run("click DeleteToolButton", "tap 2 -8", "wait 0.1");
+        game.Run("click DeleteToolButton");
+        Game.Find<UnitDeploymentManager>().TryExecuteCommand(Vector3.zero, Game.Find<Transform>("Ground"));
+        game.Run("tap 2 -8", "wait 0.1");
         Assert.Empty(Game.Units(1));
         Assert.Contains("text Cash1Text: Cash : 600", game.Show());
     }
@@ -166,11 +168,13 @@ public class BattleJobTests
         var knight = game.Place(UnitTypeEnum.Knight, 6, 10);
         var cannon = Game.Find<CannonScript>();
         int prepared = 0, fired = 0;
+        float speed = 0;
         cannon.PrepareToFire += () => prepared++;
-        cannon.Fired += () => fired++;
+        cannon.Fired += () => { fired++; speed = Object.FindObjectsOfType<ProjectileScript>().Last().Rigidbody.velocity.magnitude; };
         game.Run("click StartBattleButton", "wait 10");
         Assert.True(crew.GetComponent<CrewUnitController>().IsOnPosition);
         Assert.True(fired > 0 && prepared >= fired);
+        Assert.Equal(cannon.ProjectilePower, speed, 3);
         var toEnemy = knight.transform.position - cannon.transform.position;
         toEnemy.y = 0;
         Assert.InRange(Vector3.Angle(toEnemy, cannon.transform.forward), 0, cannon.FrontAngle);
@@ -316,10 +320,17 @@ public class SceneJobTests
         Assert.InRange(alphas.Min(), 0.2f, 0.35f);
         Assert.InRange(alphas.Max(), 0.85f, 1);
         Assert.Same(Game.Find<GameManager>(), ScriptManager.GetSingletonScript<GameManager>());
+        var managers = Game.Find<GameManager>().transform;
+        Assert.Same(managers, ScriptManager.GetComponentSelf<Transform>(managers));
+        Assert.NotNull(ScriptManager.GetComponentSelf<GameManager>(managers));
+        Assert.Single(ScriptManager.GetComponentsSelf<Transform>(managers));
+        Assert.Single(ScriptManager.GetComponentsSelf<GameManager>(managers));
+        Assert.Single(ScriptManager.GetComponentsSelfChildren<GameManager>(managers));
         Assert.Equal(2, Game.Units(2).Single().Side);
 
         game.Run("load MainScene");
         Assert.Equal(60, Application.targetFrameRate);
+        Assert.Empty(ScriptManager.GetComponentsSelf<Transform>(managers));
         Assert.Equal(13, UnityEngine.EventSystems.EventSystem.current.pixelDragThreshold);
         game.Run("click LevelSelectButton", "wait 0.1");
         Assert.Equal(1, Game.Find<Scrollbar>().value);

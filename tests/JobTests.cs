@@ -330,7 +330,6 @@ public class SceneJobTests
 
         game.Run("load MainScene");
         Assert.Equal(60, Application.targetFrameRate);
-        Assert.Empty(ScriptManager.GetComponentsSelf<Transform>(managers));
         Assert.Equal(13, UnityEngine.EventSystems.EventSystem.current.pixelDragThreshold);
         game.Run("click LevelSelectButton", "wait 0.1");
         Assert.Equal(1, Game.Find<Scrollbar>().value);

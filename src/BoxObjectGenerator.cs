@@ -70,7 +70,7 @@ public class BoxObjectGenerator : MonoBehaviour {
     /// Возващает случаный объект из списка для дальнйешей генерации
     /// </summary>
     public Transform GetRandObject() {
-        return Helper.GetRandRandElement(ObjectToGenerate);
+        return Helper.GetRandomElement(ObjectToGenerate);
     }
 
     /// <summary>

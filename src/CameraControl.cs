@@ -36,7 +36,7 @@ public class CameraControl : MonoBehaviour {
     /// </summary>
     void Update() {
         if (MoveControllerUI != null) {
-            ProcessMoveMoveConttroller();
+            ProcessMoveController();
         } else {
             ProcessMove();
         }
@@ -50,7 +50,7 @@ public class CameraControl : MonoBehaviour {
     /// <summary>
     /// Отработка кнопок управления
     /// </summary>
-    private void ProcessMoveMoveConttroller() {
+    private void ProcessMoveController() {
         if (MoveControllerUI.BtnForward.IsDown) {
             var v = transform.forward;
             // Dropping y keeps pitch from changing height. Looking straight down leaves a zero

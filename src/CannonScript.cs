@@ -235,9 +235,9 @@ public class CannonScript : MonoBehaviour
 
     public bool IsInFrontOfTarget(Transform target)
     {
-        var dir_1 = target.position - transform.position;
-        var dir_2 = transform.forward;
-        var angle = Vector3.Angle(dir_1, dir_2);
+        var vectorToTarget = target.position - transform.position;
+        var forward = transform.forward;
+        var angle = Vector3.Angle(vectorToTarget, forward);
         // The angle is measured in 3D, so the target's height also counts against FrontAngle.
         return angle < FrontAngle;
     }

@@ -6,7 +6,7 @@ public class CollistionIgnorer : MonoBehaviour
 {
     private GameManager _gameManager;
     private List<WeaponBase> _weaponScripts;
-    private List<UnitBase> _unitMarks;
+    private List<UnitBase> _units;
 
     public GameManager GameManager
     {
@@ -31,8 +31,8 @@ public class CollistionIgnorer : MonoBehaviour
     private void IgnoreCollision()
     {
         _weaponScripts = FindObjectsOfType<WeaponBase>().ToList();
-        _unitMarks = FindObjectsOfType<UnitBase>().ToList();
-        _unitMarks.ForEach(x =>
+        _units = FindObjectsOfType<UnitBase>().ToList();
+        _units.ForEach(x =>
         {
             var col = x.Collider;
             if (col == null)
@@ -57,7 +57,7 @@ public class CollistionIgnorer : MonoBehaviour
     
     public void IgnoreCollisionWithCharacterControllers(ProjectileScript projectileScript)
     {
-        _unitMarks.ForEach(x =>
+        _units.ForEach(x =>
         {
         });
     }

@@ -23,11 +23,11 @@ public class GameStorageManager
                 if (string.IsNullOrEmpty(jsonString))
                     throw new ArgumentException();
 
-                var onj = JsonConvert.DeserializeObject<List<LevelModel>>(jsonString);
-                if (onj.Count != LevelCount)
+                var levelModels = JsonConvert.DeserializeObject<List<LevelModel>>(jsonString);
+                if (levelModels.Count != LevelCount)
                     throw new ArgumentException();
 
-                return onj;
+                return levelModels;
             }
             catch (Exception)
             {

@@ -8,7 +8,7 @@ public class Helper
     /// <summary>
     /// A random element of the list, or the default value when the list is empty.
     /// </summary>
-    public static T GetRandRandElement<T>(List<T> list)
+    public static T GetRandomElement<T>(List<T> list)
     {
         return list.Count == 0 ? default(T) : list[UnityEngine.Random.Range(0, list.Count)];
     }

@@ -44,15 +44,15 @@ public class InputManager : MonoBehaviour
     {
         if (EventSystem.current.IsPointerOverGameObject())
             return true;
-        var removeSlots = false;
+        var isOverGui = false;
         for (var i = 0; i < Input.touchCount; i++)
         {
             var b = EventSystem.current.IsPointerOverGameObject(i);
             if (b)
             {
-                removeSlots = true;
+                isOverGui = true;
             }
         }
-        return removeSlots;
+        return isOverGui;
     }
 }

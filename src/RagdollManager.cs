@@ -236,8 +236,8 @@ public class RagdollManager : MonoBehaviour
         elementHealth.Configure(health);
         ElementHealths.Add(elementHealth);
         // Subscriptions are never removed; they live as long as the ElementHealth does.
-        elementHealth.TakeDamage += Script_TakeDamage;
-        elementHealth.ElementDestoyed += Script_ElementDestoyed;
+        elementHealth.TakeDamage += ElementHealth_TakeDamage;
+        elementHealth.ElementDestoyed += ElementHealth_ElementDestoyed;
         AssignElementsTypes(elementHealth);
     }
 
@@ -254,7 +254,7 @@ public class RagdollManager : MonoBehaviour
         });
     }
 
-    private void Script_ElementDestoyed(ElementHealth elementHealth)
+    private void ElementHealth_ElementDestoyed(ElementHealth elementHealth)
     {
         ElementDestroyed?.Invoke(this, elementHealth);
     }
@@ -263,7 +263,7 @@ public class RagdollManager : MonoBehaviour
     /// Re-raises the part's damage with this manager attached so listeners can tell which character
     /// was hit.
     /// </summary>
-    private void Script_TakeDamage(ElementHealth elementHealth, int damage)
+    private void ElementHealth_TakeDamage(ElementHealth elementHealth, int damage)
     {
         TakeDamage?.Invoke(this, elementHealth, damage);
     }

@@ -53,14 +53,14 @@ public class ScriptManager : MonoBehaviour
             return null;
         }
 
-        T valueH;
+        T cachedValue;
         lock (Current)
         {
-            valueH = Current._cache.OfType<T>().FirstOrDefault();
+            cachedValue = Current._cache.OfType<T>().FirstOrDefault();
         }
-        if (valueH != null)
+        if (cachedValue != null)
         {
-            return valueH;
+            return cachedValue;
         }
 
         var value = FindObjectOfType<T>();

@@ -96,7 +96,7 @@ public class UnitDeploymentManager:
 
     void Start()
     {
-        UnitEntryUis.ForEach(x => { x.Click += X_Click; });
+        UnitEntryUis.ForEach(x => { x.Click += UnitEntry_Click; });
         int maxUnlockedLevel = GameStorageManager.MaxUnlockedLevel();
 
         UnitDeploymentConfigurationHelper.Configure(UnitEntryUis, LevelConfiguration, UnitConfigurationListSo,
@@ -106,7 +106,7 @@ public class UnitDeploymentManager:
     /// <summary>
     /// Picking a unit type turns off the delete tool and leaves only this entry highlighted.
     /// </summary>
-    void X_Click(UnitEntryUI entryUI)
+    void UnitEntry_Click(UnitEntryUI entryUI)
     {
         IsDeleteToolSelected = false;
         UnitEntryUis.ForEach(x => x.MarkInactive());

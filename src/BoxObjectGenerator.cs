@@ -78,7 +78,7 @@ public class BoxObjectGenerator : MonoBehaviour {
     /// </summary>
     public Transform GenerateObject(Transform prefab) {
         Debug.Log("GenerateObject Cloud");
-        var el      = (Transform)Instantiate(prefab);
+        var el      = Instantiate(prefab);
         var scaller = el.GetComponent<PrefabScaler>();
         // Replaces the prefab's own scale. Instances get no parent, so this is their world scale.
         el.localScale    = scaller != null ? scaller.Scale : new Vector3(1, 1, 1);

@@ -226,11 +226,10 @@ public class CannonScript : MonoBehaviour
     {
         // Skips its own side, dead units and this cannon itself. Returns null when no enemy
         // remains.
-        var ret = UnitManager.GetAllUnits()
+        return UnitManager.GetAllUnits()
             .Where(x => x.Side != ConnectedUnit.Side && x.UnitBase.IsAlive && x.transform != transform)
             .OrderBy(x => Vector3.Distance(transform.position, x.transform.position))
             .FirstOrDefault();
-        return ret;
     }
 
     public bool IsInFrontOfTarget(Transform target)

@@ -17,7 +17,7 @@ public class GameStorageManager
     {
         get
         {
-            var jsonString = PlayerPrefs.GetString("LevelsKey");
+            var jsonString = PlayerPrefs.GetString(Consts.PlayerPrefs.LevelsKey);
             try
             {
                 if (string.IsNullOrEmpty(jsonString))
@@ -39,7 +39,7 @@ public class GameStorageManager
         set
         {
             var jsonString = JsonConvert.SerializeObject(value);
-            PlayerPrefs.SetString("LevelsKey", jsonString);
+            PlayerPrefs.SetString(Consts.PlayerPrefs.LevelsKey, jsonString);
         }
     }
 

@@ -47,8 +47,7 @@ public class InputManager : MonoBehaviour
         var isOverGui = false;
         for (var i = 0; i < Input.touchCount; i++)
         {
-            var b = EventSystem.current.IsPointerOverGameObject(i);
-            if (b)
+            if (EventSystem.current.IsPointerOverGameObject(i))
             {
                 isOverGui = true;
             }

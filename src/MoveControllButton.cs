@@ -20,7 +20,7 @@ public class MoveControllButton : MonoBehaviour , IPointerDownHandler , IPointer
         private set
         {
             // The colour is set before _isDown changes; a null colour means restore the saved one.
-            SetBtnBackColor(value ? (Color?) MoveControllerUI.DownColor : _backedColor);
+            SetBtnBackColor(value ? MoveControllerUI.DownColor : _backedColor);
                 _isDown = value;
         }
     }

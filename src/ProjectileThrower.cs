@@ -55,7 +55,7 @@ public class ProjectileThrower : MonoBehaviour
     {
         // counter / total never reaches 1, so the last shot stops short of MaxFireAngle. With 4
         // shots from -5 to 5 the angles are -5, -2.5, 0 and 2.5.
-        var distance = (float)counter / (float)totalProjectiles;
+        var distance = (float)counter / totalProjectiles;
         return Mathf.Lerp(minAngle, maxAngle, distance);
     }
 

@@ -257,8 +257,7 @@ public class RagdollStatusUI : MonoBehaviour {
   private void DisplayHealthOnElement( Color fromColor, Color toColor, Image image, int value, int maxValue )
   {
     var proc = value / (float)maxValue;
-    var la = Color.Lerp( fromColor, toColor, proc);
-    image.color = la;
+    image.color = Color.Lerp( fromColor, toColor, proc);
     // A negative ratio, meaning health below zero, overrides the blend with black.
     if ( proc < 0 )
       image.color = Color.black;

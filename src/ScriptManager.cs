@@ -72,7 +72,7 @@ public class ScriptManager : MonoBehaviour
         {
             Current._cache.Add(value);
         }
-        return (value as T);
+        return value;
     }
 
     /// <summary>

@@ -61,8 +61,8 @@ public class StartPanelUI : MonoBehaviour
             ShowAd();
             // Saved before loading so the custom battle scene is the one restored if the app
             // closes during it.
-            LevelPersistent.SaveLevel("CustomBattle",-1);//set the current scene to customBattle in case of loading death screen after closing the app
-            SceneManager.LoadScene("CustomBattle");
+            LevelPersistent.SaveLevel(Consts.Scenes.CustomBattleLevel,-1);//set the current scene to customBattle in case of loading death screen after closing the app
+            SceneManager.LoadScene(Consts.Scenes.CustomBattleLevel);
         }
         else
         {

@@ -23,12 +23,11 @@ public class UnitDeploymentConfigurationHelper
             var unitConfigurationEntrySO = configurationListSo.UnitsConfigurations.FirstOrDefault(a => a.UnitType == x.UnitType);
             if (unitConfigurationEntrySO != null)
             {
-                var b = level >= unitConfigurationEntrySO.AvailableFromLevel;
                 x.AvialiableFrom = unitConfigurationEntrySO.AvailableFromLevel;
 
                 // In two-sided levels a unit unlocks one level early. With maxUnlockedLevel 4, a
                 // unit available from level 5 may be placed.
-                x.AllowPlacement = (configuration.AllowPlaceUnitsBothSides && maxUnlockedLevel + 1 >= unitConfigurationEntrySO.AvailableFromLevel) || b || forceUnitAvailiable;
+                x.AllowPlacement = (configuration.AllowPlaceUnitsBothSides && maxUnlockedLevel + 1 >= unitConfigurationEntrySO.AvailableFromLevel) || level >= unitConfigurationEntrySO.AvailableFromLevel || forceUnitAvailiable;
                 x.UnitConfigurationSo = unitConfigurationEntrySO;
                 x.RefreshAllowPlacement();
             }
